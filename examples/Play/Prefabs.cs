@@ -59,13 +59,13 @@ namespace Play
             Add<EnemyMoveController>(Obj("EnemyMoveController", map), "timeTurnDelay", 5f, "landPutFireCracker", land,
                 "isTurnAutomatic", true, "enemyObjects", Obj("Enemies", map).transform, "pointMoveTutorial", tutorial,
                 "tranformFlag", Flags(path, "Flag"), "tranformFlag1", Flags(pathFromTop, "FlagTop"), "tranformFlag2", new Transform[0],
-                "gameObjectMove", new[] { Enemy("Enemy1", 2, 10, 10), Enemy("Enemy2", 1.5f, 25, 20) }, "dataMap", data);
+                "gameObjectMove", new[] { Enemy("Enemy1", 1.5f, 8, 10), Enemy("Enemy2", 1.5f, 25, 20) }, "dataMap", data);
             return Prefab(map);
         }
 
         public static GameObject[] Ghosts() => new[]
         {
-            Ghost<FireCrackerNormal>("Normal", 30, new[] { 1f, 1.5f, 2, 2.5f, 3 }, t => Bursts(t, 3)),
+            Ghost<FireCrackerNormal>("Normal", 30, new[] { 2f, 2.5f, 3, 3.5f, 4 }, t => Bursts(t, 3)),
             Ghost<FireCrackerRocket>("Rocket", 50, new[] { 4f, 5, 6, 7, 8 }, t =>
             {
                 Bursts(t, 2);
