@@ -37,18 +37,19 @@ namespace Play
         public static void Run(string line)
         {
             string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string name = string.Join(" ", a.Skip(1)), dragged = string.Join(" ", a.Skip(1).SkipLast(2));
             try
             {
                 switch (a[0])
                 {
                     case "wait": Frames((int)Math.Round(F(a[1]) * 60)); break;
-                    case "tap": Pointer(ScreenOf(a[1]), ScreenOf(a[1]), 0); break;
-                    case "drag": Pointer(ScreenOf(a[1]), ScreenOfWorld(F(a[2]), F(a[3])), 10); break;
+                    case "tap": Pointer(ScreenOf(name), ScreenOf(name), 0); break;
+                    case "drag": Pointer(ScreenOf(dragged), ScreenOfWorld(F(a[^2]), F(a[^1])), 10); break;
                     case "swipe": Pointer(ScreenOfWorld(F(a[1]), F(a[2])), ScreenOfWorld(F(a[3]), F(a[4])), 10); break;
                     case "pinch": Pinch(F(a[1]), F(a[2])); break;
                     case "key": Frame(Vector3.zero, false, new Touch[0], Enum.Parse<KeyCode>(a[1])); break;
                     case "show": Show(); break;
-                    case "inspect": Inspect(a[1]); break;
+                    case "inspect": Inspect(name); break;
                     case "prefs": foreach (string p in PlayerPrefs.Lines) Engine.Print(p); break;
                     default: Engine.Print("unknown command: " + a[0]); break;
                 }

@@ -52,7 +52,7 @@ namespace Play
             for (int w = 1; w <= n + 1; w++)
             {
                 LisParaInWave wave = new LisParaInWave();
-                wave.lisEnemySortInWave.Add(new ParameterSortEnemy { enemySort = 1, numberEnemy = 2 + w, timeAppearEnemy = 1.2f });
+                wave.lisEnemySortInWave.Add(new ParameterSortEnemy { enemySort = 1, numberEnemy = 2 + w, timeAppearEnemy = 0.5f });
                 if (w > 1) wave.lisEnemySortInWave.Add(new ParameterSortEnemy { enemySort = 2, numberEnemy = w - 1, timeAppearEnemy = 1.5f });
                 data.parameterMap.Add(wave);
             }
@@ -76,7 +76,7 @@ namespace Play
                     Add<CartrigdeRocket>(r, "clip", Clip("RocketHit"));
                     return r;
                 }).ToArray();
-                Set(t, "cartrigdeObject", rockets, "speedMoveCartrigde", 4f);
+                Set(t, "cartrigdeObject", rockets, "speedMoveCartrigde", 2f);
             }),
             Ghost<FireCrackerLaze>("Laze", 60, new[] { 0.1f, 0.12f, 0.14f, 0.16f, 0.18f }, t => Beam(t, "LazeBeam", 0)),
             Ghost<FireCrackerSlow>("Slow", 40, new[] { 0.5f, 0.6f, 0.7f, 0.8f, 0.9f }, t => Beam(t, "Dan Slow", Scenes.Slow)),

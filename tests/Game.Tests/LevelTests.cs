@@ -82,12 +82,12 @@ namespace Game.Tests
         public void WavesSpawnAlongThePathCountDownAndCanBeCalledEarly()
         {
             Level(5);
-            G.Run("tap ButtonWave", "wait 10.5");
+            G.Run("tap ButtonWave", "wait 10.2");
             Assert.Equal("WAVE 1/6", G.Text("Wave"));
             Assert.Equal(1, Field.childCount);
             Assert.True((Vector2)Field.GetChild(0).position != new Vector2(-4.5f, 3) || Field.GetChild(0).position.y > 2.9f);
             Assert.False(G.Find("ButtonWave").GetComponent<BoxCollider>().enabled);
-            G.Run("wait 3.5");
+            G.Run("wait 1.5");
             Assert.Equal(3, Field.childCount);
             Assert.True(G.Find("ButtonWave").GetComponent<BoxCollider>().enabled);
             G.Run("tap ButtonWave", "wait 0.1");
