@@ -205,7 +205,7 @@ namespace Play
         {
             GameObject b = Obj(name, parent, x, y);
             Box(b, 3, 0.8f);
-            Sprite(Obj("Back", b), "ButtonBack");
+            Sprite(Obj("Flash", b), "ButtonFlash");
             return Text(b, name);
         }
     }
