@@ -239,6 +239,6 @@ namespace UnityEngine
         public static void InitState(int seed) => rng = new System.Random(seed);
         // The int form leaves max out; the float form may return max.
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+        public static float Range(float min, float max) => min + rng.Next(0, 1 << 24) / (float)((1 << 24) - 1) * (max - min);
     }
 }
