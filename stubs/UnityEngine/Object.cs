@@ -23,7 +23,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
         public static void DontDestroyOnLoad(Object obj) => Engine.KeepOnLoad(obj);
-        public static Object Instantiate(Object original) => Engine.Instantiate(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, position, rotation);
     }
 
@@ -34,7 +33,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -74,7 +72,6 @@ namespace UnityEngine
             return c;
         }
         public static GameObject FindWithTag(string tag) => Engine.FindWithTag(tag);
-        public void SendMessage(string methodName) => Engine.SendMessage(this, methodName);
     }
 
     public class Component : Object

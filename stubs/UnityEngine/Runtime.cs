@@ -26,13 +26,11 @@ namespace UnityEngine
         internal int scene;
         public bool allowSceneActivation = true;
         public float progress { get; private set; }
-        public bool isDone { get; private set; }
         internal void Advance()
         {
             progress = Math.Min(0.9f, progress + 0.3f);
             if (progress < 0.9f || !allowSceneActivation) return;
             progress = 1f;
-            isDone = true;
             Engine.RequestLoad(scene);
         }
     }
@@ -40,7 +38,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Print(message?.ToString());
-        public static void LogError(object message) => Engine.Print("Error: " + message);
     }
 
     public static class PlayerPrefs
