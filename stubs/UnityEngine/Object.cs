@@ -29,7 +29,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal List<Component> components = new List<Component>();
-        internal bool active = true, isPrefab, awoken;
+        internal bool active = true, isPrefab;
         public int layer;
         public string tag = "Untagged";
 
