@@ -34,10 +34,7 @@ namespace UnityEngine
         public Transform transform => collider.transform;
     }
 
-    public class Collider : Behaviour
-    {
-        public bool isTrigger;
-    }
+    public class Collider : Behaviour { }
 
     public class BoxCollider : Collider
     {
@@ -157,15 +154,12 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        const int AllLayers = ~(1 << 2);
-
         static IEnumerable<Collider2D> Touching(Vector2 point, float radius, int layerMask) =>
             Engine.objects.Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
                 .SelectMany(g => g.components).OfType<Collider2D>()
                 .Where(c => c.enabled && !c.destroyed && c.Touches(point, radius));
 
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) => Touching(point, radius, layerMask).FirstOrDefault();
-        public static Collider2D OverlapCircle(Vector2 point, float radius) => OverlapCircle(point, radius, AllLayers);
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask) => Touching(point, radius, layerMask).ToArray();
     }
 }
