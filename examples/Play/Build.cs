@@ -3,7 +3,6 @@
 using System;
 using System.Reflection;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace Play
 {
@@ -71,9 +70,9 @@ namespace Play
 
         public static AudioSource Source(string name, GameObject parent, bool loop = false) => Add<AudioSource>(Obj(name, parent), "loop", loop);
 
-        public static T Prefab<T>(T root) where T : Object
+        public static GameObject Prefab(GameObject root)
         {
-            Engine.MakePrefab(root is Component c ? c.gameObject : root as GameObject);
+            Engine.MakePrefab(root);
             return root;
         }
     }

@@ -63,7 +63,8 @@ namespace Game.Tests
             Assert.Equal("250$", G.Text("Money"));
             Assert.Equal("", G.Text("NextWave"));
             G.Run("drag Button_BuyFireCreacker1 0 1.8", "drag Button_BuyFireCreacker2 0.2 1.8");
-            Assert.Null(G.Find("FireCreacker3"));
+            Assert.True(G.Find("FireCreacker1"));
+            Assert.Null(G.Find("FireCreacker2"));
             Assert.Equal("220$", G.Text("Money"));
         }
 
@@ -85,7 +86,8 @@ namespace Game.Tests
             G.Run("tap ButtonWave", "wait 10.2");
             Assert.Equal("WAVE 1/6", G.Text("Wave"));
             Assert.Equal(1, Field.childCount);
-            Assert.True((Vector2)Field.GetChild(0).position != new Vector2(-4.5f, 3) || Field.GetChild(0).position.y > 2.9f);
+            Assert.Equal(3f, Field.GetChild(0).position.y, 3);
+            Assert.InRange(Field.GetChild(0).position.x, -4.5f, 2f);
             Assert.False(G.Find("ButtonWave").GetComponent<BoxCollider>().enabled);
             G.Run("wait 1.5");
             Assert.Equal(3, Field.childCount);
