@@ -29,7 +29,7 @@ public class ControllerSeneBegin : MonoBehaviour
 	void PosTarget ()
 	{
 		// Levels are 1-based; child index is level minus 1, so children must follow level order.
-		int mapCurrent = PlayerPrefs.GetInt ("MapMax", 1);
+		int mapCurrent = Mathf.Min (PlayerPrefs.GetInt ("MapMax", 1), objectSelectMap.transform.childCount);
 		// sap xep ship theo vi tri map
 		objectTarget.transform.position = objectSelectMap.transform.GetChild (mapCurrent - 1).transform.position;
         // doi sprite map

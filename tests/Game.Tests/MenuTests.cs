@@ -29,6 +29,15 @@ namespace Game.Tests
             Assert.Equal("Star3", Map(1).GetChild(0).GetComponent<SpriteRenderer>().sprite.name);
             Assert.Equal("Star2", Map(2).GetChild(0).GetComponent<SpriteRenderer>().sprite.name);
             Assert.Equal("NoStar", Map(3).GetChild(0).GetComponent<SpriteRenderer>().sprite.name);
+
+            G.Start("Menu", ("MapMax", 7), ("NumberStar6", 3));
+            Assert.DoesNotContain(Engine.Output, l => l.Contains("Exception"));
+            Assert.Equal(Map(6).position, G.Find("Target").transform.position);
+            Assert.Equal(0f, G.Find("Target").transform.position.x, 3);
+            Assert.Equal("MapFinished", Map(6).GetComponent<SpriteRenderer>().sprite.name);
+            Assert.Equal("Star3", Map(6).GetChild(0).GetComponent<SpriteRenderer>().sprite.name);
+            G.Run("tap ButtonPlay", "wait 2", "tap 6", "wait 4");
+            Assert.Equal("Map 6", G.Text("MapLabel"));
         }
 
         [Fact]
