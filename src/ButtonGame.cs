@@ -331,9 +331,9 @@ public class ButtonGame : MonoBehaviour
 
     void Update()
     {
-        // Escape is throttled to once per 0.1 real seconds, since it's read every held frame and
-        // timeScale may be 0.
-        if (Time.realtimeSinceStartup > t1 && Input.GetKey(KeyCode.Escape))
+        // Escape acts once per press, and at most once per 0.1 real seconds, since timeScale may
+        // be 0.
+        if (Time.realtimeSinceStartup > t1 && Input.GetKeyDown(KeyCode.Escape))
         {
             t1 = Time.realtimeSinceStartup + 0.1f;
 

@@ -38,9 +38,9 @@ public class ButtonSceneBegin : MonoBehaviour
 		if (isLoadScene)
 			return;
 		// khi an nut thoat game
-		if (Time.time > t1 && Input.GetKey (KeyCode.Escape)) {
+		if (Time.time > t1 && Input.GetKeyDown (KeyCode.Escape)) {
 
-			// While Escape is held, the popup toggles at most once every 0.1 s.
+			// Each press of Escape toggles the popup once, at most once every 0.1 s.
 			t1 = Time.time + 0.1f;
 			// Stop any running slide so two coroutines never move the popup at once.
 			if (corPobUpQuit != null)
@@ -93,10 +93,10 @@ public class ButtonSceneBegin : MonoBehaviour
 						isChoseMap = false;
 						int nextScene = 1;					
 						// The clicked object's name is the level number; TryParse leaves nextScene
-						// 0 when it is not a number.
+						// 0 when it is not a number, which is no map.
 						int.TryParse (objectName.name, out nextScene);
 						print ("ChoseMap: " + nextScene +" objectname: "+objectName.name );
-						if (nextScene <= PlayerPrefs.GetInt ("MapMax", 1)) {
+						if (nextScene >= 1 && nextScene <= PlayerPrefs.GetInt ("MapMax", 1)) {
 							if(SelectMap.GetComponent<Animator> ().GetBool ("isSelectMap")){
 								// set pos nhan vat
 								PlaySoundSingle (clipButton);

@@ -33,9 +33,7 @@ public class CameraController : MonoBehaviour
 	// Use this for initialization
 	private void Start ()
 	{
-        // The static handle is cleared rather than set, so other code reading
-        // CameraController.instan sees null.
-        instan = null;
+        instan = this;
 
         // Only map 1 shows the hand hint over the fire button; while isOffHand is false, Update
         // skips panning and zooming.
@@ -116,8 +114,9 @@ public class CameraController : MonoBehaviour
 		Vector2 touchA = new Vector2 ();
 		Vector2 touchB = new Vector2 ();
 
-		// Input.GetTouch(0) is read before touchCount is checked, so this runs only while at least
-		// one touch exists.
+		// Input.GetTouch(0) throws without a touch, so a frame with none has nothing to zoom.
+		if (Input.touchCount == 0)
+			return;
 		Vector3 vt1 = cameraButton.GetComponent<Camera> ().ScreenToWorldPoint (Input.GetTouch (0).position);
 		touchA = new Vector2 (vt1.x,vt1.y);
 

@@ -168,6 +168,11 @@ public class Enemy : MonoBehaviour
         LossHeartEnemy(0.5f);
     }
 
+    void StopBurnFire()
+    {
+        CancelInvoke("BurnFire");
+    }
+
     void OnTriggerEnter2D(Collider2D colli)
     {
         if (colli.gameObject.name == "PointEnd")
@@ -178,9 +183,11 @@ public class Enemy : MonoBehaviour
         {
             EffectWhenCatrigded(efxCartrigdedBurnFire, timeBurn);
 			// Re-entering the fire cancels the earlier repeat, so burns do not stack. A burn takes
-			// 0.5 every 0.4 seconds.
+			// 0.5 every 0.4 seconds for timeBurn seconds.
 			CancelInvoke ("BurnFire");
             InvokeRepeating("BurnFire", 0, 0.4f);
+            CancelInvoke ("StopBurnFire");
+            Invoke ("StopBurnFire", timeBurn);
             
         }
         if (colli.gameObject.name == "Dan Slow")

@@ -135,7 +135,7 @@ public class EnemyMoveController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// For each kind, sums the first matching group in every wave and adds one spare. Example:
+	/// For each kind, sums every matching group in every wave and adds one spare. Example:
 	/// groups of 5 and 3 across two waves create 9 objects, all parked at (100,100) until they are
 	/// called.
 	/// </summary>
@@ -149,7 +149,6 @@ public class EnemyMoveController : MonoBehaviour
 				for (int j = 0; j < item.lisEnemySortInWave.Count; j++) {
 					if (item.lisEnemySortInWave [j].enemySort == i + 1) {
 						numberEnemy += item.lisEnemySortInWave [j].numberEnemy;
-						break;
 					}
 				}
 			}

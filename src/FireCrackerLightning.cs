@@ -112,9 +112,9 @@ public class FireCrackerLightning : FireLaze
             rayLight[0].transform.position = positionOriginLight;
             if (enemyAround.Count >= 1)
             {
-                // Chain count is min(level ray count, nearby enemies), and starts at 1, so one
-                // slot is skipped: with 4 rays and 5 enemies, enemyAround[1..3] are chained.
-                for (numberRay = 1; numberRay < (numberCartrigdeLightEachLevel[levelIndex] < enemyAround.Count ? numberCartrigdeLightEachLevel[levelIndex] : enemyAround.Count); numberRay++)
+                // Chain count is min(level ray count, nearby enemies); ray numberRay (from 1) reaches
+                // enemyAround[numberRay - 1]: with 4 rays and 5 enemies, enemyAround[0..3] are chained.
+                for (numberRay = 1; numberRay <= (numberCartrigdeLightEachLevel[levelIndex] < enemyAround.Count ? numberCartrigdeLightEachLevel[levelIndex] : enemyAround.Count); numberRay++)
                 {
                     if (rayLight[numberRay] == null)
                     {
@@ -124,7 +124,7 @@ public class FireCrackerLightning : FireLaze
                         rayLight[numberRay].transform.SetParent(null);
                     }
                     rayLight[numberRay].transform.position = target.transform.position;
-                    listEnemyChileFilled.Add(enemyAround[numberRay].gameObject);
+                    listEnemyChileFilled.Add(enemyAround[numberRay - 1].gameObject);
                 }
             }
             isRay = true;
@@ -147,12 +147,14 @@ public class FireCrackerLightning : FireLaze
                 }
                 else
                 {
-                    // Removing at i shifts the next entry into slot i, which this pass then skips.
+                    // Removing at i shifts the next entry into slot i, which this pass then
+                    // visits again; the ray past the shorter list is the one left over.
                     listEnemyChileFilled.RemoveAt(i);
                     List<Collider2D> enemyAround1 = new List<Collider2D>(Physics2D.OverlapCircleAll(target.transform.position, 
                         Random.Range(1.86f < sphereCartrideLight[levelIndex] ? 1.86f : sphereCartrideLight[levelIndex] - 0.001f
                         , sphereCartrideLight[levelIndex]), nameLayerEnemy));
-                    rayLight[i + 1].SetActive(false);
+                    rayLight[listEnemyChileFilled.Count + 1].SetActive(false);
+                    i--;
                     // Refill one lost chain slot with the first nearby enemy not already chained
                     // and not the main target.
                     if (enemyAround1.Count > listEnemyChileFilled.Count)

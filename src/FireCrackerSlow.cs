@@ -31,6 +31,7 @@ public class FireCrackerSlow : FireLaze
 
             cartridge.SetActive(false);
             SetOffObj(cartridge);
+            CancelInvoke("CheckEnemyTarget");
         }
     }
     protected override void SetOffObj(GameObject obj)

@@ -114,9 +114,9 @@ public class ParentFireCreacker : MonoBehaviour
 		sphereFire.transform.localScale = new Vector3 (sphDest, sphDest, 0);
     }
 	public void HellFire(){//phu phuc muc do tan cong
-		// Only acts when the charge is full; damage is multiplied for this level and divided back
-		// in HellFireReset.
-		if (hellFire >= 100) {
+		// Only acts when the charge is full and no boost or upgrade is running; damage is multiplied
+		// for this level and divided back in HellFireReset.
+		if (hellFire >= 100 && !isHellFiring && !isUpleveling) {
 			hellFire = 100;
 			isHellFiring = true;
 			damagePerLevel[levelIndex] = damagePerLevel[levelIndex] * multiDamageHellfire;
@@ -126,8 +126,8 @@ public class ParentFireCreacker : MonoBehaviour
 	}
 	protected void HellFireReset(){
 		objectPictureHellFire.SetActive (false);
-		// Restores the level's damage; if the level changed during hellfire the other level's
-		// entry would be divided instead, but UpLevel refuses while isHellFiring.
+		// Restores the level's damage; the level can't change during hellfire, since UpLevel
+		// refuses while isHellFiring and HellFire refuses while isUpleveling.
 		damagePerLevel[levelIndex] = damagePerLevel[levelIndex] / multiDamageHellfire;
 		isHellFiring = false;
 		hellFirePersend = 0;

@@ -84,7 +84,7 @@ namespace Play
             Ghost<FireCrackerLightning>("Lightning", 80, new[] { 0.05f, 0.06f, 0.07f, 0.08f, 0.09f }, t =>
             {
                 GameObject beam = Beam(t, "Lightning", 0);
-                for (int i = 0; i < 8; i++) Sprite(Obj("Ray" + i, beam), "Ray");
+                for (int i = 0; i < 9; i++) Sprite(Obj("Ray" + i, beam), "Ray");
                 Set(t, "numberCartrigdeLightEachLevel", new[] { 2, 3, 3, 4, 4 }, "sphereCartrideLight", new[] { 1.5f, 1.6f, 1.7f, 1.8f, 1.9f });
             }),
             FlyGhost()

@@ -38,7 +38,7 @@ namespace UnityEngine
     {
         static bool held, wasHeld;
         static Touch[] touches = new Touch[0];
-        static KeyCode[] keys = new KeyCode[0];
+        static KeyCode[] keys = new KeyCode[0], lastKeys = new KeyCode[0];
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index)
@@ -50,6 +50,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && held && !wasHeld;
         public static bool GetMouseButtonUp(int button) => button == 0 && !held && wasHeld;
         public static bool GetKey(KeyCode key) => keys.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !lastKeys.Contains(key);
         internal static void Set(Vector3 mouse, bool mouseHeld, Touch[] frameTouches, params KeyCode[] frameKeys)
         {
             mousePosition = mouse;
@@ -57,7 +58,11 @@ namespace UnityEngine
             touches = frameTouches;
             keys = frameKeys;
         }
-        internal static void EndFrame() => wasHeld = held;
+        internal static void EndFrame()
+        {
+            wasHeld = held;
+            lastKeys = keys;
+        }
     }
 
     public static class Screen

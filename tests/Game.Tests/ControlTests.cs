@@ -62,6 +62,8 @@ namespace Game.Tests
             Assert.True(G.Find("Panel"));
             G.Run("key Escape", "wait 0.1");
             Assert.Null(G.Find("Panel"));
+            G.Run(Enumerable.Repeat("key Escape", 10).ToArray());
+            Assert.True(G.Find("Panel"));
         }
 
         [Fact]
@@ -150,6 +152,8 @@ namespace Game.Tests
         {
             Level(5);
             G.Run("wait 0.2", "swipe 0 0 1 0.5");
+            Assert.DoesNotContain(Engine.Output, l => l.Contains("Exception"));
+            Assert.Same(ZoomCamera.parent.GetComponent<CameraController>(), CameraController.instan);
             Assert.Equal(-1f, ZoomCamera.position.x, 1);
             Assert.Equal(-0.5f, ZoomCamera.position.y, 1);
             G.Run("swipe 0 0 -5 -5");

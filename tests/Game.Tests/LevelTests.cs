@@ -1,4 +1,5 @@
 using System.Linq;
+using Play;
 using UnityEngine;
 using Xunit;
 
@@ -95,6 +96,20 @@ namespace Game.Tests
             G.Run("tap ButtonWave", "wait 0.1");
             Assert.Equal("WAVE 2/6", G.Text("Wave"));
             Assert.Equal(4, Field.childCount);
+        }
+
+        [Fact]
+        public void AWaveWithTwoGroupsOfOneKindSpawnsThemAll()
+        {
+            Host.Start(null);
+            PlayerPrefs.SetInt("Map", 1);
+            G.Run("wait 0.05");
+            Engine.LoadScene("GamePlay");
+            CrateDataMap data = G.Get<CrateDataMap>(G.Find("EnemyMoveController").GetComponent<EnemyMoveController>(), "dataMap");
+            data.parameterMap[0].lisEnemySortInWave.Add(new ParameterSortEnemy { enemySort = 1, numberEnemy = 8, timeAppearEnemy = 0.1f });
+            G.Run("tap ButtonWave", "wait 13");
+            Assert.Equal(3 + 8, Field.childCount);
+            Assert.DoesNotContain(Engine.Output, l => l.Contains("Exception"));
         }
 
         [Fact]

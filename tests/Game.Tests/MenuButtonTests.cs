@@ -86,12 +86,17 @@ namespace Game.Tests
             Assert.True(turret.isHellFiring && G.Find("HellFirePicture"));
             Assert.Equal(5f, G.Get<float[]>(turret, "damagePerLevel")[1]);
             Assert.Equal(2.5f, G.Get<float[]>(other, "damagePerLevel")[1]);
+            G.Run("tap FireCreacker1", "wait 1", "tap ButtonHellFire", "wait 0.1");
+            Assert.Equal(5f, G.Get<float[]>(turret, "damagePerLevel")[1]);
             turret.UpLevel();
             Assert.False(turret.isUpleveling);
-            G.Run("wait 5");
+            G.Run("wait 4");
             Assert.False(turret.isHellFiring);
             Assert.Equal(2.5f, G.Get<float[]>(turret, "damagePerLevel")[1]);
             Assert.InRange(turret.hellFire, 0, 20);
+            G.Run("wait 5", "tap FireCreacker1", "wait 1", "tap ButtonUpgrade", "tap FireCreacker1", "wait 1", "tap ButtonHellFire", "wait 7");
+            Assert.False(turret.isHellFiring);
+            Assert.Equal(new[] { 2.5f, 3f }, G.Get<float[]>(turret, "damagePerLevel")[1..3]);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -79,7 +80,8 @@ namespace Game.Tests
             G.Start("Menu", ("MapMax", 2));
             G.Run("tap 1", "wait 1");
             Assert.False(SetAnimationNextScene.instan.isSelectMap);
-            G.Run("tap ButtonPlay", "wait 1", "tap 3", "swipe 0 0 0.5 0", "wait 3");
+            G.Find("Title").AddComponent<BoxCollider>();
+            G.Run("tap ButtonPlay", "wait 1", "tap 3", "swipe 0 0 0.5 0", "tap Title", "wait 3");
             Assert.Equal("Menu", Engine.SceneName);
             Assert.Equal(0, PlayerPrefs.GetInt("Map", 0));
         }
@@ -103,7 +105,10 @@ namespace Game.Tests
             Assert.True(new Vector3(0, 0, -5) == G.Find("PobUpQuit").transform.position);
             G.Run("key Escape", "wait 0.5");
             Assert.True(hidden == G.Find("PobUpQuit").transform.position);
-            G.Run("key Escape", "wait 0.5", "tap No", "wait 0.5");
+            G.Run(Enumerable.Repeat("key Escape", 10).ToArray());
+            G.Run("wait 0.5");
+            Assert.True(new Vector3(0, 0, -5) == G.Find("PobUpQuit").transform.position);
+            G.Run("tap No", "wait 0.5");
             Assert.True(hidden == G.Find("PobUpQuit").transform.position);
             Assert.False(Engine.QuitRequested);
             G.Run("key Escape", "wait 0.5", "tap Yes");

@@ -115,17 +115,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFlameKeepsBurningHalfAPointEveryFourTenths()
+        public void TheFlameSetsTheTargetBurningOnlyForTheBurnTime()
         {
             ParentFireCreacker turret = Level6(5);
             WaitUntil(() => G.Find("Phun Lua1"));
             G.Run("wait 0.1");
             Enemy target = Target(turret).GetComponent<Enemy>();
             Assert.True(G.Get<GameObject>(target, "efxCartrigdedBurnFire").activeSelf);
-            WaitUntil(() => Vector2.Distance(target.transform.position, turret.transform.position) > 2.5f || target.heart <= 0);
+            WaitUntil(() => Vector2.Distance(target.transform.position, turret.transform.position) > 2.5f);
             float heart = target.heart;
             G.Run("wait 0.8");
-            Assert.True(heart - target.heart >= 0.5f && (heart - target.heart) % 0.5f < 0.001f);
+            Assert.True(heart > 0);
+            Assert.Equal(heart, target.heart);
         }
 
         [Fact]
@@ -137,6 +138,9 @@ namespace Game.Tests
             G.Run("wait 0.2");
             GameObject main = Target(turret), ray = G.Get<GameObject[]>(turret, "rayLight")[1];
             Assert.NotEqual(main, chain[0]);
+            Transform field = G.Find("Enemies").transform;
+            Assert.All(Enumerable.Range(0, field.childCount).Select(i => field.GetChild(i).gameObject)
+                .Where(e => e != main && Vector2.Distance(e.transform.position, main.transform.position) < 1.2f), e => Assert.Contains(e, chain));
             Assert.True(chain[0].GetComponent<Enemy>().heart < 8);
             Assert.True(ray.activeSelf && (Vector2)ray.transform.position == (Vector2)main.transform.position);
         }
