@@ -13,11 +13,17 @@ namespace Game.Tests
     {
         public static void Start(string scene = "Menu", params (string key, int value)[] prefs)
         {
+            Load(scene, prefs);
+            Host.Run("wait 0.1");
+        }
+
+        // Builds the scene without running a frame in it, so a test can change it before Start.
+        public static void Load(string scene, params (string key, int value)[] prefs)
+        {
             Host.Start(null);
             foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
             Host.Run("wait 0.05");
             if (scene != "Menu") Engine.LoadScene(scene);
-            Host.Run("wait 0.1");
         }
 
         public static void Run(params string[] commands)

@@ -1,5 +1,4 @@
 using System.Linq;
-using Play;
 using UnityEngine;
 using Xunit;
 
@@ -101,10 +100,7 @@ namespace Game.Tests
         [Fact]
         public void AWaveWithTwoGroupsOfOneKindSpawnsThemAll()
         {
-            Host.Start(null);
-            PlayerPrefs.SetInt("Map", 1);
-            G.Run("wait 0.05");
-            Engine.LoadScene("GamePlay");
+            G.Load("GamePlay", ("Map", 1));
             CrateDataMap data = G.Get<CrateDataMap>(G.Find("EnemyMoveController").GetComponent<EnemyMoveController>(), "dataMap");
             data.parameterMap[0].lisEnemySortInWave.Add(new ParameterSortEnemy { enemySort = 1, numberEnemy = 8, timeAppearEnemy = 0.1f });
             G.Run("tap ButtonWave", "wait 13");
