@@ -74,9 +74,7 @@ public class CartrigdeRocket : MonoBehaviour
 
 	private GameObject ChoseTartgetNearest(Vector3 objectOrigin){
         GameObject enemy = null;
-		List<Collider2D> enemyColliders = new List<Collider2D>();
-        enemyColliders.Clear();
-        enemyColliders = new List<Collider2D>(Physics2D.OverlapCircleAll(objectOrigin, 10, nameLayerEnemy));
+		List<Collider2D> enemyColliders = new List<Collider2D>(Physics2D.OverlapCircleAll(objectOrigin, 10, nameLayerEnemy));
 		if (enemyColliders.Count > 0) {
 			float dis = -10f;
             foreach (Collider2D tempEnemy in enemyColliders)

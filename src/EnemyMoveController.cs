@@ -120,9 +120,8 @@ public class EnemyMoveController : MonoBehaviour
 		queueCallEnemy.Clear ();
 
 
-		LisParaInWave para = new LisParaInWave ();
 		// Waves are 1-based, so wave tIndex reads entry tIndex - 1.
-		para = dataMap.parameterMap [tIndex - 1];
+		LisParaInWave para = dataMap.parameterMap [tIndex - 1];
 
 		for (int i = 0; i < para.lisEnemySortInWave.Count; i++) {
 			CallEnemy callEnemy = new CallEnemy ();

@@ -82,11 +82,9 @@ public class FireCrackerLightning : FireLaze
         // lost, then the next tick picks again.
         if (!isRay)
         {
-            List<Collider2D> enemyAround = new List<Collider2D>();
-            enemyAround.Clear();
             // Search radius is random between min(1.234, radius - 0.001) and radius, so the lower
             // bound never passes the upper one.
-            enemyAround = new List<Collider2D>(Physics2D.OverlapCircleAll(target.transform.position, 
+            List<Collider2D> enemyAround = new List<Collider2D>(Physics2D.OverlapCircleAll(target.transform.position, 
                 Random.Range(1.234f < sphereCartrideLight[levelIndex] ? 1.234f : sphereCartrideLight[levelIndex] - 0.001f
                 , sphereCartrideLight[levelIndex]), nameLayerEnemy));
 
@@ -163,8 +161,7 @@ public class FireCrackerLightning : FireLaze
                         {
                             if (!listEnemyChileFilled.Contains(item1.gameObject) && item1.gameObject != target)
                             {
-                                GameObject g = item1.gameObject;
-                                listEnemyChileFilled.Add(g);
+                                listEnemyChileFilled.Add(item1.gameObject);
                                 break;
                             }
                         }

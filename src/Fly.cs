@@ -74,10 +74,8 @@ public class Fly : MonoBehaviour
     }
     Vector3 RandomTargetToCartrigde(Vector3 posWhenClickUp)
     {
-        Vector3 resultPosition = posWhenClickUp;
         // Offsets are uneven, -0.6 to 0.8 on each axis, so hits lean up and right of the tap.
-        Vector3 randomPosHasPosWhenClick = new Vector3(resultPosition.x + UnityEngine.Random.Range(-0.6f, 0.8f), resultPosition.y + UnityEngine.Random.Range(-0.6f, 0.8f), resultPosition.z);
-        return randomPosHasPosWhenClick;
+        return new Vector3(posWhenClickUp.x + UnityEngine.Random.Range(-0.6f, 0.8f), posWhenClickUp.y + UnityEngine.Random.Range(-0.6f, 0.8f), posWhenClickUp.z);
     }
 
     void CallSoundPlaySingle(AudioClip c)
