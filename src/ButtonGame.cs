@@ -544,7 +544,7 @@ public class ButtonGame : MonoBehaviour
 
     void DisplayTextSound(GameObject obj, string tex)
     {
-        obj.GetComponent<TextMesh>().text = string.Empty + tex;
+        obj.GetComponent<TextMesh>().text = tex;
     }
 
     IEnumerator LoadSceneMenu(string nameScene)
@@ -557,7 +557,7 @@ public class ButtonGame : MonoBehaviour
             yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(1.2f));
             if (nameScene == "Menu")
             {
-                Application.LoadLevel(string.Empty + nameScene);
+                Application.LoadLevel(nameScene);
             }
             else
             {
@@ -623,7 +623,7 @@ public class ButtonGame : MonoBehaviour
     private bool isFlight;
     void CountTime()
     {
-        percentageFireCreacker7.text = string.Empty + percentageFireFight + "%";
+        percentageFireCreacker7.text = percentageFireFight + "%";
         // Clamped at 100; once it reaches 100, unit 7 can be placed.
         if (percentageFireFight >= 100)
         {

@@ -214,7 +214,7 @@ public class ParentFireCreacker : MonoBehaviour
 		if (targetToFire == null || !targetToFire.activeInHierarchy) {
 			isFire = false;
 			isSmootRotation = true;
-				targetToFire = ChoseTarget("" + nameTargetOldRotate);
+				targetToFire = ChoseTarget(nameTargetOldRotate);
 		} else {
 			Rotation (targetToFire);
 			fireCreackerShadow [levelIndex].transform.position = posSadow [levelIndex];
