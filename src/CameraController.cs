@@ -240,23 +240,23 @@ public class CameraController : MonoBehaviour
     {
         float sizeCameraMap = cameraObject.GetComponent<Camera>().orthographicSize;
         // Half width in world units for a fixed 1280x800 aspect, e.g. size 2 gives 2 * 1.6 = 3.2.
-        float widthScaffolMap = sizeCameraMap * screenWith / screenHeigh;
+        float halfWidthCamera = sizeCameraMap * screenWith / screenHeigh;
         // Example: half width 3.2 leaves |4.84 - 3.2| - 0.1 = 1.54 of room on x. If the view is
         // wider than the map, Abs turns that into positive slack rather than a negative range.
-        float vertionBoudaryScaffoldNew = Mathf.Abs(-widthScaffolMap + boudaryMapX) - 0.1f;
-        float vertionBoudaryMapY = Mathf.Abs(-sizeCameraMap + boudaryMapY) - 0.1f;
+        float limitCameraX = Mathf.Abs(-halfWidthCamera + boudaryMapX) - 0.1f;
+        float limitCameraY = Mathf.Abs(-sizeCameraMap + boudaryMapY) - 0.1f;
 
 
-        if (cameraObject.transform.position.x > Mathf.Abs(vertionBoudaryScaffoldNew))
-            cameraObject.transform.position = new Vector3(Mathf.Abs(vertionBoudaryScaffoldNew), cameraObject.transform.position.y, cameraObject.transform.position.z);
-        if (cameraObject.transform.position.x < -vertionBoudaryScaffoldNew)
-            cameraObject.transform.position = new Vector3(-vertionBoudaryScaffoldNew, cameraObject.transform.position.y, cameraObject.transform.position.z);
+        if (cameraObject.transform.position.x > Mathf.Abs(limitCameraX))
+            cameraObject.transform.position = new Vector3(Mathf.Abs(limitCameraX), cameraObject.transform.position.y, cameraObject.transform.position.z);
+        if (cameraObject.transform.position.x < -limitCameraX)
+            cameraObject.transform.position = new Vector3(-limitCameraX, cameraObject.transform.position.y, cameraObject.transform.position.z);
 
 
-        if (cameraObject.transform.position.y > Mathf.Abs(vertionBoudaryMapY))
-            cameraObject.transform.position = new Vector3(cameraObject.transform.position.x, Mathf.Abs(vertionBoudaryMapY), cameraObject.transform.position.z);
-        if (cameraObject.transform.position.y < -vertionBoudaryMapY)
-            cameraObject.transform.position = new Vector3(cameraObject.transform.position.x, -vertionBoudaryMapY, cameraObject.transform.position.z);
+        if (cameraObject.transform.position.y > Mathf.Abs(limitCameraY))
+            cameraObject.transform.position = new Vector3(cameraObject.transform.position.x, Mathf.Abs(limitCameraY), cameraObject.transform.position.z);
+        if (cameraObject.transform.position.y < -limitCameraY)
+            cameraObject.transform.position = new Vector3(cameraObject.transform.position.x, -limitCameraY, cameraObject.transform.position.z);
 
         // At full zoom-out the camera is centred horizontally; the small tolerance covers float
         // rounding of the size.

@@ -238,7 +238,7 @@ public class GameController : MonoBehaviour
             parentButtonEndGame.transform.GetChild(i).gameObject.name = nameButton[i];
         }
     }
-    IEnumerator DisplayStarWin(GameObject objectObject)
+    IEnumerator DisplayStarWin(GameObject objectStar)
     {
         yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(1.68f));
         // Health compared with a start of 30: at 30 the result is 3 stars, at 21 to 29 it is 2,
@@ -259,10 +259,10 @@ public class GameController : MonoBehaviour
         {
             PlayerPrefs.SetInt("NumberStar" + mapIndex, numberStar );
         }
-        // objectObject needs at least three children, one per star.
+        // objectStar needs at least three children, one per star.
         for(int i=0;i< numberStar; i++)
         {
-            objectObject.transform.GetChild(i).gameObject.SetActive(true);
+            objectStar.transform.GetChild(i).gameObject.SetActive(true);
 			CallSoundSingle(clipStarWin);
             yield return StartCoroutine (CoroutineUtil.WaitForRealSeconds(0.468f));
         }

@@ -265,8 +265,8 @@ public class ParentFireCreacker : MonoBehaviour
          // The target is pushed to z = -20 so LookRotation with a forward up-vector gives a turn
          // about Z only.
          Vector3 targetdir = transform.position - new Vector3(target.transform.position.x, target.transform.position.y, -20);
-         Quaternion serectRotation = Quaternion.LookRotation (targetdir, Vector3.forward);
-		 fireCreackerRotat[levelIndex].transform.rotation = Quaternion.RotateTowards (fireCreackerRotat[levelIndex].transform.rotation, serectRotation, Time.deltaTime * speedRotation);
+         Quaternion rotationToTarget = Quaternion.LookRotation (targetdir, Vector3.forward);
+		 fireCreackerRotat[levelIndex].transform.rotation = Quaternion.RotateTowards (fireCreackerRotat[levelIndex].transform.rotation, rotationToTarget, Time.deltaTime * speedRotation);
 		 // Any X/Y tilt from RotateTowards is stripped, leaving only Z.
 		 fireCreackerRotat[levelIndex].transform.eulerAngles = new Vector3 (0, 0, fireCreackerRotat[levelIndex].transform.eulerAngles.z);
 		 float z = fireCreackerRotat[levelIndex].transform.eulerAngles.z;

@@ -28,7 +28,7 @@ public class SoundManager : MonoBehaviour
     private TextMesh textButtonSoundNormal,textButtonSoundTrack;
     public  static SoundManager instan;
     private int countSound;     
-	float rd = 23; 
+	float timeRandomSoundTrack = 23; 
 
     private int lazeOldIndex = -10;
     private int slowOldIndex = -10;
@@ -64,7 +64,7 @@ public class SoundManager : MonoBehaviour
         }
 		// RandomSoundTrack runs immediately and then every 23 seconds. It only starts a track when
 		// nothing is playing.
-		InvokeRepeating ("RandomSoundTrack", 0, rd); 
+		InvokeRepeating ("RandomSoundTrack", 0, timeRandomSoundTrack); 
         DontDestroyOnLoad(gameObject);
     }
     bool StartScenePlaySoundNormal()
@@ -270,7 +270,7 @@ public class SoundManager : MonoBehaviour
         if (!musicSource.isPlaying)
         {
             musicSource.clip = clip[x];
-			rd = Random.Range (clip [x].length+24, clip [x].length + 28); 
+			timeRandomSoundTrack = Random.Range (clip [x].length+24, clip [x].length + 28); 
             musicSource.Play();
         }
     }
